@@ -17,7 +17,7 @@ public class AutoRotateObject : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(rotating)
-			transform.Rotate(Vector3.up * 60f * Time.deltaTime * dir);
+			transform.Rotate(Vector3.up * speed * Time.deltaTime * dir);
 	}
 	
 	/// <summary>

@@ -184,12 +184,11 @@ public class OuyaGamePad : MonoBehaviour {
             bool m_left = false;
             bool m_right = false;
 
-	        // Up and left fire on any negative value outside the deadzone. Down and right need
-	        // more than 0.9.
+	        // Each direction fires on any value of its sign outside the deadzone.
 	        m_up = point.y < 0;
-			m_down = point.y > 0.9f;
+			m_down = point.y > 0;
 	        m_left = point.x < 0;
-	        m_right = point.x > 0.9f;
+	        m_right = point.x > 0;
 			
 
 			if (menu) {

@@ -170,9 +170,12 @@ public class cameraControl : MonoBehaviour
 	}
 
 	void finishIntro(){
+		AManager.instance.isIntroCamPlaying = false;
 	}
 
 	void finishOutro(){
+		AManager.instance.isOutroCamPlaying = false;
+		outroCamera.depth = -30;
 	}
 
 	void unfreezePlayer(){

@@ -399,14 +399,13 @@ public class CTRL_biped : MonoBehaviour {
 	public void manageBipedAnimations(Animation playerAnim){
         if (p.motionState == p.isJumping)
         {
-            // cJump 0 has no animation here because biped_jump sets cJump to 1 before this runs,
-            // so a first jump shows DJUMP and a double jump shows neither.
-            if (p.cJump == 0)
+            // biped_jump sets cJump to 1 and biped_doubleJump to 2 before this runs.
+            if (p.cJump == 1)
             {
                 playerAnim.wrapMode = WrapMode.Loop;
                 playerAnim.Play(JUMP);
             }
-            if (p.cJump == 1)
+            if (p.cJump == 2)
             {
                 playerAnim.wrapMode = WrapMode.Loop;
                 playerAnim.Play(DJUMP);

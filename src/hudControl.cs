@@ -173,10 +173,6 @@ public class hudControl : MonoBehaviour
 
 		panel_stageComplete.color		= applyAlpha(panel_stageComplete.color, alpha_stageComplete	);
 
-		// With no menu active the HUD bitmaps become fully transparent, overriding everything
-		// above.
-		if (AManager.instance.activeMenu == AManager.CM.none) {hudVisibility = 0f;}
-
 		//BITMAPS//
 		MAT_biped		.color	=	applyAlpha(MAT_biped		.color, hudVisibility	);
 		MAT_spider		.color	=	applyAlpha(MAT_spider		.color, hudVisibility	);

@@ -318,14 +318,14 @@ public class menuBrowser : MonoBehaviour {
 		maxButton=subMenus[currentSubMenu].listMenu_elements.Length;
 		selB=false;
 		val=false;
-		// Up decrements is not the case here: up passes true and increments the index, down passes
-		// false and decrements it.
+		// Up passes false and selects the element above (index - 1), down passes true and selects
+		// the one below.
 		if(playerInput.O_UP || playerInput.UP){
 			selB=true;
-			val=true;
 		}
 		if(playerInput.O_DOWN || playerInput.DOWN){
 			selB=true;
+			val=true;
 		}
 		if(selB){
 			selectButton(val);
@@ -425,6 +425,10 @@ public class menuBrowser : MonoBehaviour {
 	//metodo que calcula la accion de cancel
 	private void cancelMenuFunction(){
 		subMenus[currentSubMenu].cancelMenuFunction();
+		if(!subMenus[currentSubMenu].isRootMenu){
+			currentSubMenu=subMenus[currentSubMenu].previousMenu.ID;
+			currentButton=0;
+		}
 	}
 	
 	
@@ -466,6 +470,8 @@ public class menuBrowser : MonoBehaviour {
 	}
 	//metodo para actualizar la interfaz
 	private void updateGridMenu(){
+		menuScroll_grid();
+		setGridTextures();
 	}
 
 	//*********************************************

@@ -719,7 +719,7 @@ public class playerControl : MonoBehaviour
     {
         if(Input.GetKey(KeyCode.KeypadEnter) || playerInput.LT || playerInput.LB || playerInput.RT || playerInput.RB || playerInput.b_start ||playerInput.O_b_start)
         {
-            if(AManager.instance.activeMenu != AManager.CM.none)
+            if(AManager.instance.activeMenu == AManager.CM.none)
             {
                 AManager.instance.togglePause();
             }
@@ -853,7 +853,7 @@ public class playerControl : MonoBehaviour
 
     public void playSound(AudioClip snd)
     {
-        if(AManager.instance.activeMenu != AManager.CM.none)
+        if(AManager.instance.activeMenu == AManager.CM.none && AManager.instance.soundEnabled)
         {
             playerSound.PlayOneShot(snd);
         }
