@@ -104,16 +104,13 @@ public static class Scene
 	{
 		Engine.Reset();
 
-		// game manager and controller
+		// game manager
 		GameObject gm = Obj("gameManager", 0, 0, 0);
 		AManager manager = gm.AddComponent<AManager>();
 		gm.AddComponent<AudioSource>().clip = new AudioClip("music_stage");
 		manager.snd_button = new AudioClip("snd_button");
 		manager.levelUnlocked = new bool[] { true, true, false, false, false, false, false, false, false, false, false, false, false };
 		manager.levelAvailable = new bool[] { true, true, true, false, false, false, false, false, false, false, true, true, false };
-		GameObject pad = Obj("OuyaGameObject", 0, 0, 0);
-		pad.AddComponent<gamePad>();
-		pad.AddComponent<OuyaGamePad>();
 
 		// the stage: slices along x, ground with a gap over a fall zone, a wall and an overhang
 		stageData stage = Obj("1_ROAD", 0, 0, 0).AddComponent<stageData>();
@@ -238,6 +235,12 @@ public static class Scene
 		Rend(cursor, "MAT_cursor");
 		manager.Cursor = cursor.AddComponent<cursorObject>();
 		manager.loadingScreen = Obj("loadingScreen", 0, 0, 0).AddComponent<GUITexture>();
+
+		// the controller, last: it reads Unity's Input at the end of each frame's Update
+		GameObject pad = Obj("OuyaGameObject", 0, 0, 0);
+		pad.AddComponent<gamePad>();
+		pad.AddComponent<OuyaGamePad>();
+		Input.SetJoystickNames("OUYA Game Controller");
 
 		// a turntable model and the intro pose
 		GameObject table = Obj("turntable", 0, 2000, 0);

@@ -143,6 +143,13 @@ public class PlayTests
 		Play.Frames(10);
 		Assert.Equal(1, Play.Player.mode);
 		Assert.Equal("MAT_biped", Play.Rend("PL_NAME").material.name);
+		Play.Player.available_tiger = true;
+		Input.SetButton("RT", true);
+		Play.Frames(1);
+		Input.SetButton("RT", false);
+		Play.Frames(12);
+		Assert.Equal(3, Play.Player.mode);
+		Assert.Equal(AManager.CM.none, AManager.instance.activeMenu);
 	}
 
 	[Fact]
