@@ -131,7 +131,7 @@ public static class Scene
 		Box("ground_1", "levelCollision", 100, -50, 600, 100);
 		Box("ground_2", "levelCollision", 965, -50, 1070, 100);
 		Box("wall", "levelCollision", -50, 150, 20, 300);
-		Box("overhang", "levelCollision", 220, 21, 80, 20);
+		Box("overhang", "levelCollision", 220, 40, 80, 20);
 		Box("fallZone", "fallZone", 415, -200, 30, 200, true);
 		Box("checkPoint", "checkPoint", 290, 20, 20, 40, true);
 		Box("levelEnd", "levelEnd", 1210, 20, 20, 40, true);
@@ -161,7 +161,7 @@ public static class Scene
 		foreach (string n in clipNames) clips.Add(new AnimationClip(n, 0.5f));
 		Anim(Obj("player_noHands", 0, 0, 0, model.transform), clips.ToArray());
 		Obj("params_biped", 0, 0, 0, pc.transform).AddComponent<CTRL_biped>();
-		Obj("params_spider", 0, 0, 0, pc.transform).AddComponent<CTRL_spider>();
+		Obj("params_spider", 0, 0, 0, pc.transform).AddComponent<CTRL_spider>().spJumpDist = 40;
 		Obj("params_tiger", 0, 0, 0, pc.transform).AddComponent<CTRL_tiger>();
 		GameObject curve = Obj("curveObject", 0, 0, 0);
 		// arch_gravity follows the arc only while it has more than 45 vertices (2 x curveBend)

@@ -37,11 +37,11 @@ public class gamePad : MonoBehaviour {
 		DOWN=v<-deadZone;
 		RIGHT=h>deadZone;
 		LEFT=h<-deadZone;
-		LT=Input.GetButton("LT");
-		LB=Input.GetButton("LB");
-		RT=Input.GetButton("RT");
-		RB=Input.GetButton("RB");
-		b_start=Input.GetButton("b_start");
+		LT=Input.GetButtonDown("LT");
+		LB=Input.GetButtonDown("LB");
+		RT=Input.GetButtonDown("RT");
+		RB=Input.GetButtonDown("RB");
+		b_start=Input.GetButtonDown("b_start");
 	}
 
 	public void ouya_m_confirm(bool b){O_CONFIRM=b;}

@@ -145,8 +145,6 @@ public class hudControl : MonoBehaviour
 	}
 
 	public void setHudControlVisibility(bool a){
-		// The 0.3 pause dimming is always replaced by a later branch in this method, so it never
-		// reaches the materials.
 		if (AManager.instance.gamePaused) {
 			hudVisibility = 0.3f;
 		}
@@ -155,10 +153,10 @@ public class hudControl : MonoBehaviour
 			hudVisibility = 0f;
 		}
 		else{
-			// Outside flights and stage completion, visibility is 0 with the main menu open and 1
-			// otherwise.
+			// Outside flights and stage completion, visibility is 0 with the main menu open, 0.3 in
+			// the pause menu and 1 otherwise.
 			if(a){hudVisibility = 0f;}
-			if(!a){hudVisibility = 1f;}
+			if(!a && !AManager.instance.gamePaused){hudVisibility = 1f;}
 		}
 
 		// The stage-complete panel fades in only when the stage is done and the main menu is

@@ -291,19 +291,17 @@ public class menuBrowser : MonoBehaviour {
 	
 	//manejo del menu a cuadricula
 	private void menuScroll_grid(){
-		// Up and down move along x and left and right along y, so the grid axes are swapped
-		// against the stick.
 		if(playerInput.O_UP || playerInput.UP){
-			selectButton_x(false);
-		}
-		if(playerInput.O_DOWN || playerInput.DOWN){
-			selectButton_x(true);
-		}
-		if(playerInput.O_LEFT || playerInput.LEFT){
 			selectButton_y(false);
 		}
-		if(playerInput.O_RIGHT || playerInput.RIGHT){
+		if(playerInput.O_DOWN || playerInput.DOWN){
 			selectButton_y(true);
+		}
+		if(playerInput.O_LEFT || playerInput.LEFT){
+			selectButton_x(false);
+		}
+		if(playerInput.O_RIGHT || playerInput.RIGHT){
+			selectButton_x(true);
 		}
 		if(!playerInput.O_UP && !playerInput.UP && !playerInput.O_DOWN && !playerInput.DOWN && !playerInput.O_LEFT && !playerInput.LEFT && !playerInput.O_RIGHT && !playerInput.RIGHT){
 			// While no direction is held the delay is primed past the threshold, so the next press
@@ -385,7 +383,7 @@ public class menuBrowser : MonoBehaviour {
 		waitDelay++;
 		if(waitDelay>btnWaitDelay){
 			if(inc){
-				// Right lowers cursor_y and left raises it; the range 0 to cursor_m_y wraps at
+				// Down lowers cursor_y and up raises it; the range 0 to cursor_m_y wraps at
 				// both ends.
 				cursor_y--;
 			}

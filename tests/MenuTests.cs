@@ -95,8 +95,10 @@ public class MenuTests
 		Assert.Equal("MAT_label_unbought", Play.Rend("brick_11_text").material.name);
 		Assert.True(Play.Get<stageBrick>("brick_1").unlocked);
 		Play.Push(0, 0.6f);
-		Assert.Equal(1, Play.Private<int>(Play.MainMenu, "cursor_x"));
+		Assert.Equal(0, Play.Private<int>(Play.MainMenu, "cursor_y"));
+		Assert.Equal(0, Play.Private<int>(Play.MainMenu, "cursor_x"));
 		Play.Push(0.6f, 0);
+		Assert.Equal(1, Play.Private<int>(Play.MainMenu, "cursor_x"));
 		Assert.Equal(0, Play.Private<int>(Play.MainMenu, "cursor_y"));
 	}
 

@@ -145,7 +145,7 @@ public class PlayTests
 		Assert.Equal("MAT_biped", Play.Rend("PL_NAME").material.name);
 		Play.Player.available_tiger = true;
 		Input.SetButton("RT", true);
-		Play.Frames(1);
+		Play.Frames(6);
 		Input.SetButton("RT", false);
 		Play.Frames(12);
 		Assert.Equal(3, Play.Player.mode);
@@ -172,10 +172,11 @@ public class PlayTests
 		Play.Push(0.6f, 0, 77);
 		Play.Frames(20);
 		Assert.InRange(Hero.x, 185f, 255f);
-		Play.Tap(KeyEnum.BUTTON_O);
-		Play.Frames(10);
-		Assert.True(Play.Get<CTRL_spider>("params_spider").spiderJumping);
-		Assert.Equal(11f, Hero.y, 2);
+		Assert.Contains("sound: snd_jump_spider", Play.Output(() => Play.Tap(KeyEnum.BUTTON_O)));
+		Play.Frames(40);
+		Assert.False(Play.Get<CTRL_spider>("params_spider").spiderJumping);
+		Assert.Equal(-1f, Play.Player.transform.up.y, 2);
+		Assert.Equal(30f, Hero.y, 2);
 	}
 
 	[Fact]
@@ -250,6 +251,17 @@ public class PlayTests
 
 		Play.Stick(0, 0);
 		Play.Frames(30);
+		Input.SetButton("b_start", true);
+		Play.Frames(30);
+		Input.SetButton("b_start", false);
+		Assert.Equal(AManager.CM.pause, AManager.instance.activeMenu);
+		Input.SetButton("b_start", true);
+		Play.Frames(2);
+		Input.SetButton("b_start", false);
+		Assert.Equal(AManager.CM.none, AManager.instance.activeMenu);
+
+		Play.Stick(0, 0);
+		Play.Frames(30);
 		Play.Tap(KeyEnum.BUTTON_RT, 2);
 		Play.Frames(30);
 		Play.Tap(KeyEnum.BUTTON_O);
@@ -306,6 +318,13 @@ public class PlayTests
 		Play.Frames(160);
 		Assert.Equal(1f, hud.MAT_biped.color.a);
 		Assert.Equal(1f, hud.MAT_tiger_btn_un.color.a);
+		Play.Tap(KeyEnum.BUTTON_DPAD_UP, 2);
+		Play.Frames(2);
+		Play.Frames(20);
+		Assert.Equal(0.3f, hud.MAT_biped.color.a);
+		Play.Tap(KeyEnum.BUTTON_DPAD_UP, 2);
+		Play.Frames(2);
+		Assert.Equal(1f, hud.MAT_biped.color.a);
 		RunPastTheGap(820);
 		Assert.Equal(0f, hud.MAT_biped.color.a);
 	}
