@@ -319,8 +319,7 @@ public class PlayTests
 		Assert.Equal(1f, hud.MAT_biped.color.a);
 		Assert.Equal(1f, hud.MAT_tiger_btn_un.color.a);
 		Play.Tap(KeyEnum.BUTTON_DPAD_UP, 2);
-		Play.Frames(2);
-		Play.Frames(20);
+		Play.Frames(22);
 		Assert.Equal(0.3f, hud.MAT_biped.color.a);
 		Play.Tap(KeyEnum.BUTTON_DPAD_UP, 2);
 		Play.Frames(2);
