@@ -399,13 +399,9 @@ public class CTRL_tiger : MonoBehaviour
             {
                 if (jumping)
                 {
-                    // Releasing after point 4 turns the arc into a fall; releasing earlier drops
-                    // the jump without a fall arc.
-                    if (arcJump.closestPoint > 4)
-                    {
-                        arch_fall();
-                    }
-                    else
+                    // Releasing after point 4 turns the arc into a fall (arch_fall below);
+                    // releasing earlier drops the jump without a fall arc.
+                    if (arcJump.closestPoint <= 4)
                     {
                         cancelArcJump();
                     }
@@ -503,7 +499,7 @@ public class CTRL_tiger : MonoBehaviour
         arcJump.curveScale -= 0.07f;
         arcJump.rebuildCurve();
 
-        if (arcJump.curveScale <= arcJump.minCurveScale + 3.0f || arcJump.closestPoint >= (arcJump.v3Dcurve.Length - 10))
+        if (arcJump.curveScale <= arcJump.minCurveScale + 3.0f || arcJump.closestPoint >= (arcJump.curveVertices - 10))
         {
             cancelArcJump();
         }
@@ -693,6 +689,16 @@ public class CTRL_tiger : MonoBehaviour
             gp_down_left = false;
         }
 
+        if (walkable(p.h_down_right))
+        {
+            groundPos_down_right = p.h_down_right[0].normal;
+            gp_down_right = true;
+        }
+        else
+        {
+            gp_down_right = false;
+        }
+
         // Cleared so that each call picks the surface anew from this frame's flags.
         cGroundNormal = gn.none;
 
@@ -754,6 +760,7 @@ public class CTRL_tiger : MonoBehaviour
         // Ground below always wins over the side surfaces.
         if (gp_down)
         {
+            p.groundNormal = groundPos_down;
             foundGroundOrientation = true;
             cGroundNormal = gn.down;
         }

@@ -83,7 +83,7 @@ public class OuyaGamePad : MonoBehaviour {
 			if (AManager.instance.activeMenu == AManager.CM.none) {
 				input.O_U = true;
 			}									
-			input.ouya_m_cancel (false);
+			input.ouya_m_cancel (true);
 		} else if (b.Equals (KeyEnum.BUTTON_U) && bs.Equals (InputAction.KeyUp)) {
 			if (AManager.instance.activeMenu == AManager.CM.none) {
 				input.O_U = false;

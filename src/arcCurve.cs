@@ -125,7 +125,6 @@ public class arcCurve : MonoBehaviour
     public void buildCurve(Vector3 pr, bool setPr)
     {
 
-        showCurve = false;
         reachedEndOfCurve = false;
 
         lines = gameObject.GetComponent<LineRenderer>();
@@ -258,11 +257,12 @@ public class arcCurve : MonoBehaviour
     public Vector3 getNextFlyPos(Vector3 cp, bool inc, bool falling)
     {
 
-        // Near the array end the target snaps to the last slot and the curve counts as finished.
-        if (closestPoint > (v3Dcurve.Length - 10))
+        // Near the curve's end the target snaps to its last built point and the curve counts as
+        // finished.
+        if (closestPoint > (curveVertices - 10))
         {
             reachedEndOfCurve = true;
-            closestPoint = v3Dcurve.Length - 1;
+            closestPoint = curveVertices - 1;
         }
         else
         {
@@ -293,9 +293,9 @@ public class arcCurve : MonoBehaviour
             canIncreaseCurve = false;
         }
 
-        if (closestPoint > v3Dcurve.Length)
+        if (closestPoint > curveVertices - 1)
         {
-            closestPoint = v3Dcurve.Length;
+            closestPoint = curveVertices - 1;
         }
         return v3Dcurve[closestPoint];
     }

@@ -152,7 +152,9 @@ public class cameraControl : MonoBehaviour
 			
 			// The finish call is timed to the clip length, so replacing the clip changes when
 			// finishIntro runs.
-			Invoke ("finishIntro", introCamera.animation.clip.length);
+			if (!IsInvoking ("finishIntro")) {
+				Invoke ("finishIntro", introCamera.animation.clip.length);
+			}
 		} else {
 			finishIntro (); }
 	}
@@ -164,7 +166,9 @@ public class cameraControl : MonoBehaviour
 			outroCamera.animation.CrossFade("ST01_O");
 			outroCamera.animation.wrapMode = WrapMode.Once;
 			
-			Invoke ("finishOutro", outroCamera.animation.clip.length);
+			if (!IsInvoking ("finishOutro")) {
+				Invoke ("finishOutro", outroCamera.animation.clip.length);
+			}
 		} else {
 			finishOutro ();}
 	}

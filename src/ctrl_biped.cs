@@ -183,6 +183,7 @@ public class CTRL_biped : MonoBehaviour {
 			p.canSuperJump 		= 	true;
 			p.isInSuperJump 	= 	false;
 			p.superJumpDelay 	= 	0;
+			p.unpressed 		= 	false;
 			
 			applyVelocityToPlayer();
 			

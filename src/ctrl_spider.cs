@@ -418,6 +418,13 @@ public class CTRL_spider : MonoBehaviour {
 			gp_down_left = false;
 		}
 
+		if(p.walkable(p.h_down_right)){
+			groundPos_down_right	= p.h_down_right[0].normal;
+			gp_down_right 	= true;
+		}else{
+			gp_down_right = false;
+		}
+
 		cGroundNormal 		= gn.none;
 
 		// Turning around drops the saved orientation so the floor is searched again.
@@ -485,9 +492,11 @@ public class CTRL_spider : MonoBehaviour {
 			spiderJumping =false;
 			smoothRotation = false;
 			// Landing on the opposite surface mirrors left and right, so direction 1 becomes 2 and
-			// keeps the spider moving the same way on screen.
+			// 2 becomes 1, keeping the spider moving the same way on screen.
 			if(p.direction == 1){
 				p.direction = 2;
+			}else if(p.direction == 2){
+				p.direction = 1;
 			}
 		}
 

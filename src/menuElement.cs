@@ -72,8 +72,10 @@ public class menuElement : MonoBehaviour {
 		manageVisibility();
 		if(cElementType==elementType.checkBox){
 			// Each frame this also rewrites the music or sound flag from isChecked, so changing
-			// that flag elsewhere is overwritten while the checkbox exists.
-			manageCheckBox();
+			// that flag elsewhere is overwritten while the checkbox exists. The on/off material is
+			// set only at load and on a toggle.
+			manageVisibility();
+			applyCheckBoxParameters();
 		}
 	}
 	

@@ -448,6 +448,8 @@ public class playerControl : MonoBehaviour
         // The checkpoint resets to the stage start. A new run therefore ignores checkpoints from
         // earlier attempts.
         checkPoint = playerStart.position;
+        checkpointWP1 = 0;
+        checkpointWP2 = 1;
         getWPDist();
         dirObject = posWP1;
         updateWaypoints();
@@ -1480,7 +1482,7 @@ public class playerControl : MonoBehaviour
     {
         if(cl.gameObject.tag == "canClimb")
         {
-            pBiped.ladder_climbing = true;
+            pBiped.ladder_climbing = false;
         }
         if(cl.gameObject.tag == "endClimb")
         {

@@ -84,6 +84,7 @@ public class PlayTests
 		for (int i = 0; i < 60; i++) { Play.Frames(1); held = System.Math.Max(held, Hero.y); }
 		Play.Release(KeyEnum.BUTTON_O);
 		Assert.True(held > tapped + 10, held + " vs " + tapped);
+		Assert.True(Play.Player.superJumpDelay > 0);
 	}
 
 	[Fact]
@@ -197,7 +198,12 @@ public class PlayTests
 		Play.Release(KeyEnum.BUTTON_O);
 		Play.Frames(3);
 		Assert.True(arc.curveScale < stretched);
-		Play.Frames(60);
+		for (int i = 0; i < 60; i++)
+		{
+			float x = Hero.x;
+			Play.Frames(1);
+			Assert.True(Hero.x >= x - 0.01f, "turned back at " + x);
+		}
 		Assert.True(Play.Player.isOnGround);
 		Assert.Equal(0f, Hero.y, 2);
 		start = Hero.x;
@@ -228,6 +234,19 @@ public class PlayTests
 		Assert.InRange(Hero.x, 279f, 300f);
 		Assert.Equal(0f, Hero.y, 2);
 		Assert.Equal(cam, Play.At("camCtrl").position);
+
+		Play.Tap(KeyEnum.BUTTON_RT, 2);
+		Play.Frames(30);
+		Play.Choose(1);
+		Play.Stick(0.6f, 0);
+		Play.Frames(262);
+		Play.Tap(KeyEnum.BUTTON_O, 3);
+		Play.Frames(2);
+		Play.Tap(KeyEnum.BUTTON_O, 20);
+		for (int i = 0; i < 200 && Hero.x > 1; i++) Play.Frames(1);
+		Assert.Equal(Play.At("0_PLAYER_START").position, Hero);
+		Assert.Equal(0, Play.Player.playerWP1);
+		Assert.Equal(1, Play.Player.playerWP2);
 	}
 
 	[Fact]

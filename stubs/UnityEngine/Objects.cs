@@ -117,6 +117,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public void Invoke(string method, float delay) { Engine.invokes.Add(new Engine.Pending(this, method, Time.time + delay)); }
+		public bool IsInvoking(string method) { return Engine.invokes.Exists(p => p.target == this && p.method == method); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
