@@ -48,9 +48,6 @@ public class hudControl : MonoBehaviour
 	//new elements
 	bool skip_intro = false;
 
-	public hudControl(){
-	}
-
 	public void ouya_m_left(bool b){O_LEFT=b;}
 	public void ouya_m_right(bool b){O_RIGHT=b;}
 	public void ouya_m_up(bool b){O_UP=b;}

@@ -444,14 +444,14 @@ public class menuBrowser : MonoBehaviour {
 			// Every background object must have a renderer, or this throws; the colour is always
 			// white with only alpha set.
 			if(bgArray[a].renderer.material){
-				bgArray[a].renderer.material.color=new UnityEngine.Color(1.0f,1.0f,1.0f,f);
+				bgArray[a].renderer.material.color=new Color(1.0f,1.0f,1.0f,f);
 			}
 		}
 	}
-	public UnityEngine.Color applyAlpha(UnityEngine.Color c,float a){
+	public Color applyAlpha(Color c,float a){
 		// Returns a new colour only when alpha differs, keeping the original otherwise.
 		if(c.a!=a){
-			return new UnityEngine.Color(c.r,c.g,c.b,a);
+			return new Color(c.r,c.g,c.b,a);
 		}else{
 			return c;
 		}
@@ -529,9 +529,9 @@ public class menuBrowser : MonoBehaviour {
 				AManager.instance.Cursor.transform.position=obj.position;
 				if(element){
 					// Places the cursor 3.7 units to the left of the selected element.
-					AManager.instance.Cursor.transform.position=new UnityEngine.Vector3(AManager.instance.Cursor.transform.position.x-3.7f,
-					                                                                AManager.instance.Cursor.transform.position.y,
-					                                                                AManager.instance.Cursor.transform.position.z);
+					AManager.instance.Cursor.transform.position=new Vector3(AManager.instance.Cursor.transform.position.x-3.7f,
+					                                                    AManager.instance.Cursor.transform.position.y,
+					                                                    AManager.instance.Cursor.transform.position.z);
 				}
 			}
 		}

@@ -207,7 +207,7 @@ public class menuElement : MonoBehaviour {
 			}
 			if(alpha>=0.1f){
 				renderer.enabled=true;
-				renderer.material.color=new UnityEngine.Color(1.0f,1.0f,1.0f,alpha);
+				renderer.material.color=new Color(1.0f,1.0f,1.0f,alpha);
 			}
 		}
 	}

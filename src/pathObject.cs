@@ -112,7 +112,7 @@ public class pathObject : MonoBehaviour {
 	
 		// dirObject is overwritten with the start position here, so the value copied from the
 		// player does not survive this call.
-		dirObject=(Vector3)initialPos;
+		dirObject=initialPos;
 
 		pathColor=Color.red;
 		for(int i=0;i<pathPoints.Length;i++){

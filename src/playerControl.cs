@@ -338,9 +338,9 @@ public class playerControl : MonoBehaviour
     public Quaternion q_ground = new Quaternion();
 
     [HideInInspector]
-    public playerControl.motionStateEnum motion = playerControl.motionStateEnum.Jumping;
+    public motionStateEnum motion = motionStateEnum.Jumping;
     [HideInInspector]
-    public playerControl.motionStateEnum lastMotion = playerControl.motionStateEnum.Jumping;
+    public motionStateEnum lastMotion = motionStateEnum.Jumping;
 
     [HideInInspector]
     public int orientationDelay;
@@ -924,31 +924,31 @@ public class playerControl : MonoBehaviour
     {
         if(motionState == 0)
         {
-            motion = playerControl.motionStateEnum.none;
+            motion = motionStateEnum.none;
         }
         if(motionState == 1)
         {
-            motion = playerControl.motionStateEnum.Jumping;
+            motion = motionStateEnum.Jumping;
         }
         if(motionState == 2)
         {
-            motion = playerControl.motionStateEnum.Running;
+            motion = motionStateEnum.Running;
         }
         if(motionState == 3)
         {
-            motion = playerControl.motionStateEnum.Falling;
+            motion = motionStateEnum.Falling;
         }
         if(motionState == 4)
         {
-            motion = playerControl.motionStateEnum.Climbing;
+            motion = motionStateEnum.Climbing;
         }
         if(motionState == 5)
         {
-            motion = playerControl.motionStateEnum.Idle;
+            motion = motionStateEnum.Idle;
         }
         if(motionState == 6)
         {
-            motion = playerControl.motionStateEnum.OnTramWay;
+            motion = motionStateEnum.OnTramWay;
         }
     }
     private void resetMotionStates()

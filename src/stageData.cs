@@ -76,7 +76,7 @@ public class stageData : MonoBehaviour {
 	public Vector2 getPathOrientationVector(Vector3 point){
 	
 		// Drops z and returns x and y of the nearest midpoint, not a direction.
-		return (Vector2)midWP(getClosestWPFromPos(point));
+		return midWP(getClosestWPFromPos(point));
 	
 	}
 	
