@@ -240,7 +240,6 @@ public static class Scene
 		GameObject pad = Obj("OuyaGameObject", 0, 0, 0);
 		pad.AddComponent<gamePad>();
 		pad.AddComponent<OuyaGamePad>();
-		Input.SetJoystickNames("OUYA Game Controller");
 
 		// a turntable model and the intro pose
 		GameObject table = Obj("turntable", 0, 2000, 0);

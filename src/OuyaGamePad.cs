@@ -174,21 +174,14 @@ public class OuyaGamePad : MonoBehaviour {
 	/// </summary>
 	void OnGUI( ){
 		try {
-	        String[] m_joysticks = Input.GetJoystickNames();
-
             // Stick vectors shorter than 0.25 read as zero; for example, (0.2, 0.1) has length
             // about 0.22 and becomes (0, 0).
             point = convertRawJoystickCoordinates(OuyaInputManager.GetAxis("LX", OuyaSDK.OuyaPlayer.player1), OuyaInputManager.GetAxis("LY", OuyaSDK.OuyaPlayer.player1), 0.25f);
-            bool m_up = false;
-            bool m_down = false;
-            bool m_left = false;
-            bool m_right = false;
-
 	        // Each direction fires on any value of its sign outside the deadzone.
-	        m_up = point.y < 0;
-			m_down = point.y > 0;
-	        m_left = point.x < 0;
-	        m_right = point.x > 0;
+            bool m_up = point.y < 0;
+            bool m_down = point.y > 0;
+            bool m_left = point.x < 0;
+            bool m_right = point.x > 0;
 			
 
 			if (menu) {
@@ -208,9 +201,7 @@ public class OuyaGamePad : MonoBehaviour {
 	Vector2 convertRawJoystickCoordinates(float x, float y, float deadzoneRadius) {
 		Vector2 m_output = new Vector2(x,y);
 
-		bool m_asInDeadzone = testIfRawCoordinatesAreInDeadzone(x, y, deadzoneRadius);
-
-		if(m_asInDeadzone){
+		if(testIfRawCoordinatesAreInDeadzone(x, y, deadzoneRadius)){
 			m_output.x = 0;
 			m_output.y = 0;
 		}

@@ -348,8 +348,6 @@ public class arcCurve : MonoBehaviour
         pointZ -= pivotZ;
 
         angle = -angle * piecos;
-        Vector2 rotatedPoints = utils.newVector2(Mathf.Cos(angle) * pointX - Mathf.Sin(angle) * pointZ + pivotX, Mathf.Sin(angle) * pointX + Mathf.Cos(angle) * pointZ + pivotZ);
-
-        return rotatedPoints;
+        return utils.newVector2(Mathf.Cos(angle) * pointX - Mathf.Sin(angle) * pointZ + pivotX, Mathf.Sin(angle) * pointX + Mathf.Cos(angle) * pointZ + pivotZ);
     }
 }

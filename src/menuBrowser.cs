@@ -431,13 +431,7 @@ public class menuBrowser : MonoBehaviour {
 	
 	
 	private bool requestHideMenu(menuElement mb){
-		bool result=false;
-		if(mb.cButtonFunction==menuElement.elementFunction.backToMainMenu || mb.cButtonFunction==menuElement.elementFunction.switchMenu){
-			result=true;
-		}else{
-			result=false;
-		}
-		return result;
+		return mb.cButtonFunction==menuElement.elementFunction.backToMainMenu || mb.cButtonFunction==menuElement.elementFunction.switchMenu;
 	}
 	public void setMenuBackgroundVisibility(float f){
 		for(int a=0;a<bgArray.Length;a++){

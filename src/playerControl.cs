@@ -843,7 +843,7 @@ public class playerControl : MonoBehaviour
             }
             // Any difference between mode and nextMode starts a transformation. Collisions are
             // reset because each form uses its own collision setup.
-            if(!(mode == nextMode))
+            if(mode != nextMode)
             {
                 isTransforming = true;
                 isAnimSet = false;
@@ -888,7 +888,7 @@ public class playerControl : MonoBehaviour
                 isAnimSet = true;
             }
 
-            if(cAnimDelay <= 5 && isAnimSet == true)
+            if(cAnimDelay <= 5 && isAnimSet)
             {
                 changePlayerModel();
             }
@@ -1014,15 +1014,12 @@ public class playerControl : MonoBehaviour
 
     private bool canChangeControlOrientation()
     {
-        bool b = false;
-
-        return b;
+        return false;
     }
 
     public bool isHorizontal()
     {
-        bool b = false;
-        return b;
+        return false;
     }
 
     private void detectCollisions()

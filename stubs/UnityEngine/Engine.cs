@@ -235,14 +235,12 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly Dictionary<string, bool> buttons = new Dictionary<string, bool>();
 		static readonly Dictionary<string, int> pressedInFrame = new Dictionary<string, int>();
-		static string[] joysticks = new string[0];
-		internal static void Clear() { keys.Clear(); axes.Clear(); buttons.Clear(); pressedInFrame.Clear(); joysticks = new string[0]; }
+		internal static void Clear() { keys.Clear(); axes.Clear(); buttons.Clear(); pressedInFrame.Clear(); }
 
 		public static bool GetKey(KeyCode k) { bool b; return keys.TryGetValue(k, out b) && b; }
 		public static float GetAxis(string name) { float f; axes.TryGetValue(name, out f); return f; }
 		/// <summary>True in the one frame that runs after the button went down.</summary>
 		public static bool GetButtonDown(string name) { int f; return pressedInFrame.TryGetValue(name, out f) && f == Engine.frameCount; }
-		public static string[] GetJoystickNames() { return joysticks; }
 
 		public static void SetKey(KeyCode k, bool down) { keys[k] = down; }
 		public static void SetAxis(string name, float value) { axes[name] = value; }
@@ -252,7 +250,6 @@ namespace UnityEngine
 			if (down && !(buttons.TryGetValue(name, out was) && was)) pressedInFrame[name] = Engine.frameCount;
 			buttons[name] = down;
 		}
-		public static void SetJoystickNames(params string[] names) { joysticks = names; }
 	}
 
 	public struct Segment
