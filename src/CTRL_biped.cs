@@ -78,8 +78,8 @@ public class CTRL_biped : MonoBehaviour {
         p.backward 		= 	-p.transform.forward.normalized;
 		// Ray origins scale collisionHeight: with (0,10,0), 1.00 gives 10 units up, 0.50 gives 5,
 		// 0.20 gives 2 and 0.05 gives 0.5, so the down ray starts just above the feet.
-		p.r_up  	    = utils.newRay(p.transform.position + collisionHeight , new Vector3(0,1,0)  );
-		p.r_down  	    = utils.newRay(p.transform.position + collisionHeight * 0.05f, new Vector3(0,-1,0)  );
+		p.r_up  	    = utils.newRay(p.transform.position + collisionHeight , Vector3.up  );
+		p.r_down  	    = utils.newRay(p.transform.position + collisionHeight * 0.05f, Vector3.down  );
 		p.r_left_1 	    = utils.newRay(p.transform.position + collisionHeight * 1.00f, p.backward  );
 		p.r_left_2	    = utils.newRay(p.transform.position + collisionHeight * 0.50f, p.backward  );
 		p.r_left_3 	    = utils.newRay(p.transform.position + collisionHeight * 0.20f, p.backward  );

@@ -43,7 +43,7 @@ public class CTRL_spider : MonoBehaviour {
 
 	//Player Collider Values
 	public float	pc_radius 		= 		4.21f;
-	public Vector3	pc_center  		= new Vector3(0,0,0);
+	public Vector3	pc_center  		= Vector3.zero;
 	public float	pc_height 		= 		10;
 	public int 		pc_direction	= 2;
 
@@ -475,7 +475,7 @@ public class CTRL_spider : MonoBehaviour {
 			// normal.
 			if(!gp_up && !gp_down && !gp_left && !gp_right){
 				spiderClimbing 		= 	false;
-				p.groundNormal 		= 	new Vector3(0,1,0);
+				p.groundNormal 		= 	Vector3.up;
 			}
 			if(gp_up || gp_down || gp_left || gp_right){
 				smoothRotation = true;
@@ -493,10 +493,10 @@ public class CTRL_spider : MonoBehaviour {
 			smoothRotation = false;
 			// Landing on the opposite surface mirrors left and right, so direction 1 becomes 2 and
 			// 2 becomes 1, keeping the spider moving the same way on screen.
-			if(p.direction == 1){
-				p.direction = 2;
-			}else if(p.direction == 2){
-				p.direction = 1;
+			if(p.direction == p.l_dir){
+				p.direction = p.r_dir;
+			}else if(p.direction == p.r_dir){
+				p.direction = p.l_dir;
 			}
 		}
 

@@ -214,7 +214,7 @@ public class CTRL_tiger : MonoBehaviour
         }
         else
         {
-            p.groundNormal = utils.newVector3(0.0f, 1.0f, 0.0f);
+            p.groundNormal = Vector3.up;
         }
     }
 
@@ -452,7 +452,7 @@ public class CTRL_tiger : MonoBehaviour
     {
         jumpCancelled = true;
         jumping = false;
-        forwardJump = utils.newVector3(0.0f, 0.0f, 0.0f);
+        forwardJump = Vector3.zero;
     }
 
     /// <summary>
@@ -634,22 +634,22 @@ public class CTRL_tiger : MonoBehaviour
         if (walkable(p.h_right_1))
         {
             groundPos_right = p.h_right_1[0].normal;
-            if (p.direction == 1)
+            if (p.direction == p.l_dir)
             {
                 gp_right = true;
             }
-            if (p.direction == 2)
+            if (p.direction == p.r_dir)
             {
                 gp_left = true;
             }
         }
         else
         {
-            if (p.direction == 1)
+            if (p.direction == p.l_dir)
             { 
                 gp_right = false;
             }
-            if (p.direction == 2)
+            if (p.direction == p.r_dir)
             {
                 gp_left = false;
             }
@@ -658,22 +658,22 @@ public class CTRL_tiger : MonoBehaviour
         if (walkable(p.h_left_1))
         {
             groundPos_left = p.h_left_1[0].normal;
-            if (p.direction == 2)
+            if (p.direction == p.r_dir)
             {
                 gp_right = true;
             }
-            if (p.direction == 1)
+            if (p.direction == p.l_dir)
             {
                 gp_left = true;
             }
         }
         else
         {
-            if (p.direction == 2)
+            if (p.direction == p.r_dir)
             {
                 gp_right = false;
             }
-            if (p.direction == 1)
+            if (p.direction == p.l_dir)
             {
                 gp_left = false;
             }
@@ -774,13 +774,13 @@ public class CTRL_tiger : MonoBehaviour
 
         if (!gp_up && !gp_down && !gp_left && !gp_right)
         {
-            p.groundNormal = utils.newVector3(0.0f, 1.0f, 0.0f);
+            p.groundNormal = Vector3.up;
         }
 
         // Stabilising snaps the normal to world up and lasts one call only.
         if (stabilizePlayer)
         {
-            p.groundNormal = utils.newVector3(0.0f, 1.0f, 0.0f);
+            p.groundNormal = Vector3.up;
             stabilizePlayer = false;
         }
         onCurvyGround = false;
@@ -818,7 +818,7 @@ public class CTRL_tiger : MonoBehaviour
             {
                 if (!tryMovingForward || !p.movingForward)
                 {
-                    p.groundNormal = utils.newVector3(0.0f, 1.0f, 0.0f);
+                    p.groundNormal = Vector3.up;
                     stabilizePlayer = true;
                     onCurvyGround = false;
                 }

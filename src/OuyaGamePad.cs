@@ -60,7 +60,7 @@ public class OuyaGamePad : MonoBehaviour {
         m_keyEnum = b;
 
         // Only interested in actions for Player 1
-		if (!OuyaPlayer.player1.Equals(p)) {
+		if (!player.Equals(p)) {
             return;
         }
 
@@ -176,7 +176,7 @@ public class OuyaGamePad : MonoBehaviour {
 		try {
             // Stick vectors shorter than 0.25 read as zero; for example, (0.2, 0.1) has length
             // about 0.22 and becomes (0, 0).
-            point = convertRawJoystickCoordinates(OuyaInputManager.GetAxis("LX", OuyaSDK.OuyaPlayer.player1), OuyaInputManager.GetAxis("LY", OuyaSDK.OuyaPlayer.player1), 0.25f);
+            point = convertRawJoystickCoordinates(OuyaInputManager.GetAxis("LX", player), OuyaInputManager.GetAxis("LY", player), 0.25f);
 	        // Each direction fires on any value of its sign outside the deadzone.
             bool m_up = point.y < 0;
             bool m_down = point.y > 0;

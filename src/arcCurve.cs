@@ -57,7 +57,7 @@ public class arcCurve : MonoBehaviour
     int increaseDelay;
     int steps;
     float angleDiff;
-    Vector3 vrNull = new Vector3(0.0f, 0.0f, 0.0f);
+    Vector3 vrNull = Vector3.zero;
     Vector3[] v2DCurve;
     [HideInInspector]
     public Vector3[] v3Dcurve;
@@ -339,7 +339,6 @@ public class arcCurve : MonoBehaviour
     Vector2 rotateCurvePoint(Vector3 pivotPoint, Vector3 pointToRotate, float angle)
     {
 
-        float piecos = Mathf.PI / 180.0f;
         float pivotX = pivotPoint.x;
         float pivotZ = pivotPoint.z;
         float pointX = pointToRotate.x;
@@ -347,7 +346,7 @@ public class arcCurve : MonoBehaviour
         pointX -= pivotX;
         pointZ -= pivotZ;
 
-        angle = -angle * piecos;
+        angle = -angle * Mathf.Deg2Rad;
         return utils.newVector2(Mathf.Cos(angle) * pointX - Mathf.Sin(angle) * pointZ + pivotX, Mathf.Sin(angle) * pointX + Mathf.Cos(angle) * pointZ + pivotZ);
     }
 }

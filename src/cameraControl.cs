@@ -26,10 +26,10 @@ public class cameraControl : MonoBehaviour
 	float zoom_spider = -10f;
 
 	[HideInInspector]
-	public Vector3 offset_player = new Vector3(0f,0f,0f);
+	public Vector3 offset_player = Vector3.zero;
 
 	[HideInInspector]
-	public Vector3 offset_cam = new Vector3(0f,0f,0f);
+	public Vector3 offset_cam = Vector3.zero;
 
 	public float ALT_target = -950f;
 	public float ALT_camera = 350f;

@@ -436,7 +436,7 @@ public class playerControl : MonoBehaviour
 
     public void initPlayer()
     {
-        forward = utils.newVector3(0,0,0);
+        forward = Vector3.zero;
         q_path = new Quaternion();
         q_ground = new Quaternion();
         motionState = isFalling;
@@ -926,27 +926,27 @@ public class playerControl : MonoBehaviour
         {
             motion = motionStateEnum.none;
         }
-        if(motionState == 1)
+        if(motionState == isJumping)
         {
             motion = motionStateEnum.Jumping;
         }
-        if(motionState == 2)
+        if(motionState == isRunning)
         {
             motion = motionStateEnum.Running;
         }
-        if(motionState == 3)
+        if(motionState == isFalling)
         {
             motion = motionStateEnum.Falling;
         }
-        if(motionState == 4)
+        if(motionState == isClimbing)
         {
             motion = motionStateEnum.Climbing;
         }
-        if(motionState == 5)
+        if(motionState == isIdle)
         {
             motion = motionStateEnum.Idle;
         }
-        if(motionState == 6)
+        if(motionState == isOnTramway)
         {
             motion = motionStateEnum.OnTramWay;
         }
@@ -1257,13 +1257,13 @@ public class playerControl : MonoBehaviour
         }
         // direction 1 (l_dir) aims at WP1 and direction 2 (r_dir) aims at WP2. The down-ray turn
         // offset flips sign with the direction.
-        if(direction == 1)
+        if(direction == l_dir)
         {
             dirObject = utils.vLerp(dirObject,posWP1, turnRatio);
 
             r_down_turn = utils.newVector3(downTurn,0,0);
         }
-        if(direction == 2)
+        if(direction == r_dir)
         {
             dirObject = utils.vLerp(dirObject,posWP2, turnRatio);
             r_down_turn = utils.newVector3(-downTurn,0,0);
@@ -1303,7 +1303,7 @@ public class playerControl : MonoBehaviour
             switchWPdist = 6;
         }
 
-        if(direction == 1)
+        if(direction == l_dir)
         {
             // Once the player is within switchWPdist of the waypoint ahead, the pair shifts one
             // slice in the travel direction. With direction 1 the player walks toward lower
@@ -1320,7 +1320,7 @@ public class playerControl : MonoBehaviour
                 }
             }
         }
-        if(direction == 2)
+        if(direction == r_dir)
         {
             if(distWP2 < switchWPdist)
             {
