@@ -340,8 +340,8 @@ public class CTRL_tiger : MonoBehaviour
             // Halves horizontal velocity on every call, including right after moveForward: at
             // speed 350 the applied x/z speed becomes 175, and with no input the tiger slows to a
             // stop.
-            float speed = 0.5f;
-            p.rb_setVelocity(utils.newVector3(p.rigidbody.velocity.x * speed, p.rigidbody.velocity.y, p.rigidbody.velocity.z * speed));
+            float slowDown = 0.5f;
+            p.rb_setVelocity(utils.newVector3(p.rigidbody.velocity.x * slowDown, p.rigidbody.velocity.y, p.rigidbody.velocity.z * slowDown));
         }
     }
 
